@@ -1,0 +1,12 @@
+namespace OkulZiliProgrami.Models
+{
+    public enum BellType
+    {
+        StudentEntry,
+        TeacherEntry,
+        LessonEnd,
+        CeremonyBell,
+        BackgroundMusic,
+        NationalAnthem
+    }
+}
