@@ -26,7 +26,7 @@ namespace OkulZiliProgrami.Services
         public static void EnableAutoStart()
         {
             using var key = Registry.CurrentUser.CreateSubKey(RunKeyPath);
-            key.SetValue(AppName, $"\"{typeof(SystemService).Assembly.Location}\"");
+            key.SetValue(AppName, $"\"{System.Windows.Forms.Application.ExecutablePath}\"");
         }
 
         /// <summary>
