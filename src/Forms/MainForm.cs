@@ -949,8 +949,8 @@ public partial class MainForm : Form
         var nextAnnouncement = _weekSchedule.GetNextAnnouncementWithTrigger();
         if (nextAnnouncement != null)
         {
-            var announcement = nextAnnouncement.Value.Item1;
-            var triggerTime = nextAnnouncement.Value.Item2;
+            var announcement = nextAnnouncement.Value.Ann;
+            var triggerTime = nextAnnouncement.Value.TriggerTime;
             var timeUntil = triggerTime - now.TimeOfDay;
             if (timeUntil.TotalSeconds > 0)
             {
