@@ -984,7 +984,7 @@ public partial class MainForm : Form
         toastPanel!.Visible = true;
         toastPanel.BringToFront();
         toastTimer!.Stop();
-        toastTimer!.Start();
+        toastTimer.Start();
     }
 
     private void HideToast()
