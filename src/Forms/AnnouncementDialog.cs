@@ -205,7 +205,7 @@ namespace OkulZiliProgrami.Forms
                 Time = new TimeSpan(timePicker.Value.Hour, timePicker.Value.Minute, 0),
                 Text = txtText.Text.Trim(),
                 IsEnabled = chkEnabled.Checked,
-                LinkedBellType = rdoAtBell.Checked ? (BellType)cmbBellType.SelectedIndex : (BellType?)null
+                LinkedBellType = rdoAtBell.Checked ? (BellType)cmbBellType.SelectedIndex : null
             });
             txtText.Clear();
             DisplayAnnouncements();

@@ -218,7 +218,7 @@ namespace OkulZiliProgrami.Forms
             music.Name = string.IsNullOrWhiteSpace(txtName.Text) ? Path.GetFileNameWithoutExtension(txtFile.Text) : txtName.Text.Trim();
             music.FilePath = txtFile.Text;
             music.StartTime = start;
-            music.EndTime = chkEndTime.Checked ? end : (TimeSpan?)null;
+            music.EndTime = chkEndTime.Checked ? end : null;
             music.Volume = trackVolume.Value;
             music.IsEnabled = chkEnabled.Checked;
             EditedMusic = music;
